@@ -781,7 +781,7 @@ namespace PelvaRix
                                 tempinc = tempinc.Replace("\"", "");
                                 tempinc = tempinc.Replace("\\", "");
                                 tempfinal += ""+ tempinc;
-                                if (i < arraysen.Count()) tempfinal += ";";
+                                if (i < arraysen.Count() - 1) tempfinal += ";";
                             }
                             sw3.WriteLine(tempfinal);
                         }
@@ -801,7 +801,7 @@ namespace PelvaRix
          public async Task TestEnkles(bool isForm)
         {
             string path ="";
-            string pathxmldata = "data/dataimport.xml";
+            string pathxmldata = "data/dataged.xml";
             if (File.Exists(pathxmldata))
             {
                 XmlReader xmlReader = XmlReader.Create(pathxmldata);
@@ -906,7 +906,7 @@ namespace PelvaRix
                 }
                 xmlReader.Close();
             }
-            string pathxmldata2 = "data/dataimport.xml";
+            string pathxmldata2 = "data/dataged.xml";
             if (File.Exists(pathxmldata2))
             {
                 XmlReader xmlReader = XmlReader.Create(pathxmldata2);
@@ -1148,7 +1148,7 @@ namespace PelvaRix
                 string uri = "";
                 string Version = "";
                 string actualVersion = System.Windows.Forms.Application.ProductVersion;
-                XmlTextReader reader = new XmlTextReader("https://interface.example/update.xml");
+                XmlTextReader reader = new XmlTextReader(System.Configuration.ConfigurationManager.AppSettings["UpdateUrl"]);
                 reader.DtdProcessing = DtdProcessing.Ignore;
                 while (reader.Read())
                 {

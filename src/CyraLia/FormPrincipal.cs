@@ -524,7 +524,7 @@ namespace PelvaRix
 
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
-            XmlWriter writer = XmlWriter.Create("data/dataimport.xml", settings);
+            XmlWriter writer = XmlWriter.Create("data/dataged.xml", settings);
             doc.Save(writer);
             writer.Close();
         }
