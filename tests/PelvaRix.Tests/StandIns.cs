@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -24,23 +25,20 @@ namespace PelvaRix.Tests
     public class StandIns : IDisposable
     {
         public const string SqlLogin = "sa", SqlPassword = "Secret!1", ApiKey = "cle-api-test", GedLogin = "ged", GedPassword = "ged-pass";
-        public readonly int SqlPort = FreePort(), ApiPort = FreePort(), GedPort = FreePort(), UpdatePort = FreePort();
+        public readonly int SqlPort = FreePort(), ApiPort = FreePort(), GedPort = FreePort();
         public readonly string Root = NewFolder();
         readonly List<Process> processes = new List<Process>();
 
         public string ApiData => Path.Combine(Root, "api");
         public string GedData => Path.Combine(Root, "ged");
-        public string UpdateFolder => Path.Combine(Root, "update");
         public string SqlServer => "127.0.0.1," + SqlPort;
         public string ApiUrl => "http://127.0.0.1:" + ApiPort + "/";
 
         public StandIns()
         {
-            Directory.CreateDirectory(UpdateFolder);
             Start("--sql-port", SqlPort, "--sql-login", SqlLogin, "--sql-password", SqlPassword, "--sql-scripts", Path.Combine(TestFolder, "data"),
                 "--api-port", ApiPort, "--api-key", ApiKey, "--api-data", ApiData,
-                "--ged-port", GedPort, "--ged-login", GedLogin, "--ged-password", GedPassword, "--ged-data", GedData,
-                "--update-port", UpdatePort, "--update-folder", UpdateFolder);
+                "--ged-port", GedPort, "--ged-login", GedLogin, "--ged-password", GedPassword, "--ged-data", GedData);
         }
 
         /// <summary>A second PelvaRix API whose GED password the GED refuses; returns its URL.</summary>
@@ -52,7 +50,19 @@ namespace PelvaRix.Tests
             return "http://127.0.0.1:" + port + "/";
         }
 
-        void Start(params object[] arguments)
+        /// <summary>Starts the update server's replacement at <paramref name="address"/> (update.xml), offering <paramref name="version"/>.</summary>
+        public Process PublishUpdate(string version, Uri address)
+        {
+            string updates = NewFolder();
+            using (var archive = ZipFile.Open(Path.Combine(updates, "interface.zip"), ZipArchiveMode.Create))
+            using (var installer = new StreamWriter(archive.CreateEntry("Installation InterfacePelvaRix.msi").Open()))
+                installer.Write("installeur");
+            File.WriteAllText(Path.Combine(updates, Path.GetFileName(address.AbsolutePath)), "<?xml version=\"1.0\"?><update><Version>" + version
+                + "</Version><BaseUri>" + new Uri(address, "interface.zip") + "</BaseUri></update>");
+            return Start("--update-port", address.Port, "--update-folder", updates);
+        }
+
+        public Process Start(params object[] arguments)
         {
             string configuration = new DirectoryInfo(TestFolder).Parent.Name;
             string stubs = Path.Combine(TestFolder, "..", "..", "..", "..", "..", "stubs", "bin", configuration, "net10.0", "Stubs.dll");
@@ -63,6 +73,7 @@ namespace PelvaRix.Tests
             });
             processes.Add(process);
             Assert.Equal("ready", process.StandardOutput.ReadLine());
+            return process;
         }
 
         public static string TestFolder => AppDomain.CurrentDomain.BaseDirectory;
@@ -74,7 +85,7 @@ namespace PelvaRix.Tests
             return folder;
         }
 
-        static int FreePort()
+        public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -191,7 +202,7 @@ namespace PelvaRix.Tests
             return messages;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             foreach (var window in windows)
                 window.Dispose();
