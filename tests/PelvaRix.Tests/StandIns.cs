@@ -96,7 +96,7 @@ namespace PelvaRix.Tests
 
         public void Dispose()
         {
-            foreach (var process in processes)
+            foreach (var process in processes.Where(p => !p.HasExited))
                 process.Kill();
         }
     }
