@@ -26,4 +26,8 @@ if (Option("update-port") != null)
 foreach (var app in apps)
     await app.StartAsync();
 Console.WriteLine("ready");
-await Task.Delay(Timeout.Infinite);
+// Ctrl+C (or SIGTERM) stops the web stand-ins, and the program with them.
+if (apps.Count == 0)
+    Thread.Sleep(Timeout.Infinite);
+foreach (var app in apps)
+    await app.WaitForShutdownAsync();

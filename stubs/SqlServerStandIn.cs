@@ -56,6 +56,7 @@ sealed class SqlServerStandIn
     public void Start(int port)
     {
         var listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
         listener.Start();
         new Thread(() =>
         {
