@@ -69,7 +69,7 @@ sealed class SqlServerStandIn
     }
 
     // T-SQL that SQLite lacks: ISNULL, the [dbo]. prefix, convert(varchar, X, 23) and "select top N" in parentheses.
-    public static string Rewrite(string sql)
+    static string Rewrite(string sql)
     {
         sql = Regex.Replace(sql, @"\bISNULL\(", "IFNULL(", RegexOptions.IgnoreCase);
         sql = Regex.Replace(sql, @"\[dbo\]\.", "", RegexOptions.IgnoreCase);

@@ -11,6 +11,7 @@ namespace PelvaRix.Tests
     public class UpdateTests : WindowTest
     {
         readonly string work = Path.Combine(Path.GetDirectoryName(typeof(WithoutFOrm).Assembly.Location), "work");
+        readonly Uri updateUrl = new Uri(ConfigurationManager.AppSettings["UpdateUrl"]);
         Process updateServer;
 
         public UpdateTests(StandIns standIns) : base(standIns)
@@ -20,14 +21,14 @@ namespace PelvaRix.Tests
         }
 
         void Publish(string version) =>
-            updateServer = standIns.PublishUpdate(version, new Uri(ConfigurationManager.AppSettings["UpdateUrl"]));
+            updateServer = standIns.PublishUpdate(version, updateUrl);
 
         public override void Dispose()
         {
             updateServer?.Kill();
             updateServer?.WaitForExit();
             // Mono would reuse the kept-alive connection to the stopped server and wait out its timeout.
-            ServicePointManager.FindServicePoint(new Uri(ConfigurationManager.AppSettings["UpdateUrl"])).CloseConnectionGroup(null);
+            ServicePointManager.FindServicePoint(updateUrl).CloseConnectionGroup(null);
             base.Dispose();
         }
 
