@@ -153,7 +153,8 @@ namespace PelvaRix
             }
             catch(Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show("Erreur d'URL ou d'identification ");
+                if (isForm)
+                    System.Windows.Forms.MessageBox.Show("Erreur d'URL ou d'identification ");
             }
             
             // rempli succesivement
@@ -342,7 +343,7 @@ namespace PelvaRix
                 var aquisencour = "";
                 var acquisprecedent = "";
                 conn = connexionserversql(servernameSql, nomabase, loginSql, pasworldSql, isForm);
-                dr = new SqlCommand(@"select Contact_Email,FirstRegistrationNumber,CAST(OwnerUCode AS NVARCHAR(5)),TimelessEmployee.Description,convert(varchar, SeniorityDate, 23) ,CAST(ChildrenNumber AS NVARCHAR(5)),'','','',CategoryStatus,Service,CAST(UCodeSociety AS NVARCHAR(5)),Person.SSNumber,convert(varchar, BirthDate, 23),MaritalStatusSystem.Description,Contact_Name,'',Contact_FirstName,Address_Address1,ISNULL(Address_Address2,''),Address_ZipCode,Address_City,CivilityEmployeeSystem.Description,ISNULL(PcsEseCode,''),'',ISNULL(Contact_CellPhone,''),ISNULL(PcsEseCodeComplement,''),'0',CAST((select top 1  CAST(TotalCpGotN1-TotalCpTakenN1 AS NUMERIC(18,2))    from Paycheck where UCodeEmployee=TimelessEmployee.OwnerUCode order by sysCreatedDate desc) AS NVARCHAR(10)),CAST((select top 1 CAST(TotalCpGot-TotalCpTaken AS NUMERIC(18,2)) from Paycheck where UCodeEmployee=TimelessEmployee.OwnerUCode order by sysCreatedDate desc) AS NVARCHAR(10)),CAST((select top 1  CAST(TotalCpGotN1-TotalCpTakenN1 AS NUMERIC(18,2))    from Paycheck where UCodeEmployee=TimelessEmployee.OwnerUCode order by sysCreatedDate desc) AS NVARCHAR(10)) from TimelessEmployee  inner join Person on Person.Id=TimelessEmployee.IdPerson inner join MaritalStatusSystem on MaritalStatusSystem.Code=TimelessEmployee.MaritalStatus inner join CivilityEmployeeSystem On  CivilityEmployeeSystem.Code=TimelessEmployee.Civility", conn).ExecuteReader();
+                dr = new SqlCommand(@"select ISNULL(Contact_Email,''),FirstRegistrationNumber,CAST(OwnerUCode AS NVARCHAR(5)),TimelessEmployee.Description,convert(varchar, SeniorityDate, 23) ,CAST(ChildrenNumber AS NVARCHAR(5)),'','','',CategoryStatus,Service,CAST(UCodeSociety AS NVARCHAR(5)),Person.SSNumber,convert(varchar, BirthDate, 23),MaritalStatusSystem.Description,Contact_Name,'',Contact_FirstName,Address_Address1,ISNULL(Address_Address2,''),Address_ZipCode,Address_City,CivilityEmployeeSystem.Description,ISNULL(PcsEseCode,''),'',ISNULL(Contact_CellPhone,''),ISNULL(PcsEseCodeComplement,''),'0',ISNULL(CAST((select top 1  CAST(TotalCpGotN1-TotalCpTakenN1 AS NUMERIC(18,2))    from Paycheck where UCodeEmployee=TimelessEmployee.OwnerUCode order by sysCreatedDate desc) AS NVARCHAR(10)),''),ISNULL(CAST((select top 1 CAST(TotalCpGot-TotalCpTaken AS NUMERIC(18,2)) from Paycheck where UCodeEmployee=TimelessEmployee.OwnerUCode order by sysCreatedDate desc) AS NVARCHAR(10)),''),ISNULL(CAST((select top 1  CAST(TotalCpGotN1-TotalCpTakenN1 AS NUMERIC(18,2))    from Paycheck where UCodeEmployee=TimelessEmployee.OwnerUCode order by sysCreatedDate desc) AS NVARCHAR(10)),'') from TimelessEmployee  inner join Person on Person.Id=TimelessEmployee.IdPerson inner join MaritalStatusSystem on MaritalStatusSystem.Code=TimelessEmployee.MaritalStatus inner join CivilityEmployeeSystem On  CivilityEmployeeSystem.Code=TimelessEmployee.Civility", conn).ExecuteReader();
                 while (dr.Read())
                 {
                     email = dr.GetString(0);
@@ -1042,6 +1043,7 @@ namespace PelvaRix
         private void GetTokenGed(bool isForm, string[] dataGed)
         {
            
+            FormPrincipal.sTokenGed = "";
             try
             {
                 var client = new HttpClient();

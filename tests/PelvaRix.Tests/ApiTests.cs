@@ -57,9 +57,14 @@ namespace PelvaRix.Tests
             Assert.Equal(new[] { "categorie:CAD", "fonction:VEN", "service:BOUT", "qualite:462" },
                 Received("genericsynchro").Select(g => g["type"] + ":" + g["code"]));
             Assert.Equal("Boulangerie", (string)Received("etabsynchro").Single()["activite"]);
-            var salarie = Received("usersynchro").Single();
+            var salaries = Received("usersynchro");
+            Assert.Equal(2, salaries.Count);
+            var salarie = salaries.Single(s => (string)s["matricule"] == "M007");
             Assert.Equal(new[] { "EBP_DUPONT", "M007", "7", "1980-01-15", "2015-03-01", "Marié", "Monsieur", "3.0", "17.5" },
                 new[] { "namebase", "matricule", "numsalarie", "date_naissance", "date_embauche", "situation_famille", "civilite", "resteaprendre", "aquisencour" }.Select(k => (string)salarie[k]));
+            // No email and no payslip yet: empty values, and the other salariés are still sent.
+            var nouveau = salaries.Single(s => (string)s["matricule"] == "M008");
+            Assert.Equal(new[] { "8", "", "", "", "" }, new[] { "numsalarie", "email", "resteaprendre", "aquisencour", "acquisprecedent" }.Select(k => (string)nouveau[k]));
             Assert.Equal("Congés payés", (string)Received("eventsynchro").Single()["name"]);
             Assert.Empty(Received("compteursynchro"));
         }

@@ -60,5 +60,14 @@ namespace PelvaRix.Tests
             updateServer.Kill();
             Assert.True(File.Exists(Path.Combine(program, "work", "Installation InterfacePelvaRix.msi")));
         }
+
+        [Fact]
+        public void SynchroEndsWhenTheApiDoesNotAnswer()
+        {
+            SaveSqlSettings();
+            SaveApiSettings("http://127.0.0.1:" + StandIns.FreePort() + "/");
+            TickBases("EBP_DUPONT");
+            Run(StandIns.TestFolder, "synchro");
+        }
     }
 }

@@ -61,8 +61,10 @@ namespace PelvaRix.Tests
         [Fact]
         public void TesterWithAWrongGedPasswordSaysSo()
         {
+            var window = Open();
+            Assert.Contains("Connexion GED réussi.", Click(window, "test_ged"));
             SaveApiSettings(standIns.ApiWithWrongGedPassword());
-            var messages = Click(Open(), "test_ged");
+            var messages = Click(window, "test_ged");
             Assert.Equal(new[] { "Récupération des  info GED réussi.", "Soucis d'identification de la ged", "Probleme de connexion  à la GED" }, messages.Take(3));
         }
 

@@ -117,7 +117,6 @@ namespace PelvaRix.Tests
             this.standIns = standIns;
             Directory.SetCurrentDirectory(workFolder);
             Directory.CreateDirectory("data");
-            FormPrincipal.sTokenGed = "";
         }
 
         /// <summary>Application.ProductVersion as the program sees it.</summary>
