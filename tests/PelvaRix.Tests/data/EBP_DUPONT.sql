@@ -24,7 +24,7 @@ CREATE TABLE TimelessEmployee (OwnerUCode INTEGER, IdPerson INTEGER, Contact_Ema
   Address_Address1 TEXT, Address_Address2 TEXT, Address_ZipCode TEXT, Address_City TEXT, PcsEseCode TEXT, Contact_CellPhone TEXT, PcsEseCodeComplement TEXT);
 INSERT INTO TimelessEmployee VALUES (7, 1, 'jean.martin@dupont.example', 'M007', 'CDI', '2015-03-01 00:00:00', 2, 'CAD', 'BOUT', 1, 'M', '1', 'Martin', 'Jean',
   '5 rue Basse', NULL, '75002', 'Paris', '462', NULL, 'VEN');
--- Hired this month: no email yet, no payslip yet.
+-- Newly hired: no email yet, no payslip yet.
 INSERT INTO TimelessEmployee VALUES (8, 2, NULL, 'M008', 'CDD', '2026-11-15 00:00:00', 0, 'CAD', 'BOUT', 1, 'M', '1', 'Leblanc', 'Anne',
   '9 rue Neuve', NULL, '75003', 'Paris', '462', NULL, 'VEN');
 CREATE TABLE Paycheck (UCodeEmployee INTEGER, sysCreatedDate TEXT, TotalCpGot REAL, TotalCpTaken REAL, TotalCpGotN1 REAL, TotalCpTakenN1 REAL);
