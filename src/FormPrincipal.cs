@@ -325,8 +325,7 @@ namespace PelvaRix
         private static async Task<int> GetTestApi(HttpClient client)
         {
             HttpResponseMessage response = await client.GetAsync("test/");
-            int statusCode = (int)response.StatusCode;
-            return statusCode;
+            return (int)response.StatusCode;
 
         }
 
@@ -347,11 +346,11 @@ namespace PelvaRix
 
                 int response = await GetTestApi(client);
 
-                if (response.ToString() == "200")
+                if (response == 200)
                 {
                     MessageBox.Show("Authentification réussi");
                 }
-                else if (response.ToString() == "300")
+                else if (response == 300)
                 {
                     MessageBox.Show("Revérifier votre API KEy");
                 }
@@ -428,7 +427,6 @@ namespace PelvaRix
         private void startimport_Click(object sender, EventArgs e)
         {
             WithoutFOrm execute = new WithoutFOrm();
-            ProgressBar test = new ProgressBar();
             execute.GenerateExport(true);
         }
 

@@ -8,7 +8,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
@@ -125,21 +124,21 @@ namespace PelvaRix
             try
             {
                 var testData = GetCompteurApi(client).GetAwaiter().GetResult();
-                if (testData.ToString() != "")
+                if (testData != "")
                 {
                    
 
-                    foreach (JObject item in JArray.Parse(testData.ToString()))
+                    foreach (JObject item in JArray.Parse(testData))
                     {
                         dynamic ObjCompteur = new JObject();
                         foreach (var p in item)
                         {
 
-                            if (p.Key.ToString() == "id")
+                            if (p.Key == "id")
                                 ObjCompteur.id = p.Value.ToString();
-                            if (p.Key.ToString() == "code")
+                            if (p.Key == "code")
                                 ObjCompteur.code = p.Value.ToString();
-                            if (p.Key.ToString() == "type")
+                            if (p.Key == "type")
                                 ObjCompteur.type = p.Value.ToString();
                            
 
@@ -454,12 +453,12 @@ namespace PelvaRix
                 // ------------------------   enovoi data  société -------------
                 var jsonsoc = Newtonsoft.Json.JsonConvert.SerializeObject(ListSociete);
                 var testSoc = PostSocieteApi(client, jsonsoc).GetAwaiter().GetResult();
-                if (testSoc.ToString() == "200")
+                if (testSoc == 200)
                 {
                     if (isForm)
                         progressBarSynchro.Value = 50;
                 }
-                else if (testSoc.ToString() == "300")
+                else if (testSoc == 300)
                     error += "Echec Synchro Societe key api";
                 else
                     error += "Echec SYnchro Societe";
@@ -473,12 +472,12 @@ namespace PelvaRix
             {
                 var jsongen = Newtonsoft.Json.JsonConvert.SerializeObject(Listgenericref);
                 var testGen = PostGenericRefApi(client, jsongen).GetAwaiter().GetResult();
-                if (testGen.ToString() == "200")
+                if (testGen == 200)
                 {
                     if (isForm)
                         progressBarSynchro.Value = 60;
                 }
-                else if (testGen.ToString() == "300")
+                else if (testGen == 300)
                     error += "Echec Synchro Generic reference key api";
                 else
                     error += "Echec Synchro Generic reference";
@@ -491,12 +490,12 @@ namespace PelvaRix
             {
                 var jsonetab = Newtonsoft.Json.JsonConvert.SerializeObject(Listetab);
                 var testEtab = PostEtabApi(client, jsonetab).GetAwaiter().GetResult();
-                if (testEtab.ToString() == "200")
+                if (testEtab == 200)
                 {
                     if (isForm)
                         progressBarSynchro.Value = 70;
                 }
-                else if (testEtab.ToString() == "300")
+                else if (testEtab == 300)
                     error += "Echec Synchro etablissement key api";
                 else
                     error += "Echec Synchro etablissement";
@@ -510,13 +509,13 @@ namespace PelvaRix
             {
                 var jsonusers = Newtonsoft.Json.JsonConvert.SerializeObject(Listusers);
                 var testUsers = PostUserdApi(client, jsonusers).GetAwaiter().GetResult();
-                if (testUsers.ToString() == "200")
+                if (testUsers == 200)
                 {
 
                     if (isForm)
                         progressBarSynchro.Value = 90;
                 }
-                else if (testUsers.ToString() == "300")
+                else if (testUsers == 300)
                     error += "Echec Synchro user key api";
                 else
                     error += "Echec Synchro user ";
@@ -529,13 +528,13 @@ namespace PelvaRix
             {
                 var jsonevennement = Newtonsoft.Json.JsonConvert.SerializeObject(Listevennoement);
                 var testEvennement = PostEvennementdApi(client, jsonevennement).GetAwaiter().GetResult();
-                if (testEvennement.ToString() == "200")
+                if (testEvennement == 200)
                 {
                     if (isForm)
                         progressBarSynchro.Value = 95;
 
                 }
-                else if (testEvennement.ToString() == "300")
+                else if (testEvennement == 300)
                     error += "Echec Synchro evennement key api";
                 else
                     error += "Echec Synchro evennement ";
@@ -549,13 +548,13 @@ namespace PelvaRix
             {
                 var jsoncompteur = Newtonsoft.Json.JsonConvert.SerializeObject(ListCompteurSynchro);
                 var testCompteur = PostCompteurdApi(client, jsoncompteur).GetAwaiter().GetResult();
-                if (testCompteur.ToString() == "200")
+                if (testCompteur == 200)
                 {
                     if (isForm)
                         progressBarSynchro.Value = 100;
 
                 }
-                else if (testCompteur.ToString() == "300")
+                else if (testCompteur == 300)
                     error += "Echec Synchro compteur key api";
                 else
                     error += "Echec Synchro compteur ";
@@ -613,7 +612,7 @@ namespace PelvaRix
         static async Task<string> GetCompteurApi(HttpClient client)
         {
             HttpResponseMessage response = await client.GetAsync("compteurliste/").ConfigureAwait(false);
-            return response.Content.ReadAsStringAsync().Result.ToString();
+            return response.Content.ReadAsStringAsync().Result;
         }
         static async Task<int> PostCompteurdApi(HttpClient client, string listecompteur)
         {
@@ -624,12 +623,12 @@ namespace PelvaRix
         static async Task<string> PostExport(HttpClient client, string listsociete)
         {
             HttpResponseMessage response = await client.PutAsJsonAsync("exportabsenceebp/", listsociete).ConfigureAwait(false);
-            return response.Content.ReadAsStringAsync().Result.ToString();
+            return response.Content.ReadAsStringAsync().Result;
         }
         static async Task<string> PostExportMaladie(HttpClient client, string listsociete)
         {
             HttpResponseMessage response = await client.PutAsJsonAsync("exportmaladie/", listsociete).ConfigureAwait(false);
-            return response.Content.ReadAsStringAsync().Result.ToString();
+            return response.Content.ReadAsStringAsync().Result;
         }
         /**
         *Methode pour envoyer a la GED
@@ -638,12 +637,12 @@ namespace PelvaRix
         static async Task<string> PostEukles(HttpClient client)
         {
             HttpResponseMessage response = await client.GetAsync("geteukles/").ConfigureAwait(false);
-            return response.Content.ReadAsStringAsync().Result.ToString();
+            return response.Content.ReadAsStringAsync().Result;
         }
         static async Task<string> GetTokenEukles(HttpClient client, object dataUser)
         {
             HttpResponseMessage response = await client.PostAsJsonAsync("api/usr/auth", dataUser).ConfigureAwait(false);
-            return response.Content.ReadAsStringAsync().Result.ToString();
+            return response.Content.ReadAsStringAsync().Result;
         }
         static async Task<int> PostFileEukles(HttpClient client, HttpContent dataFile)
         {
@@ -754,14 +753,13 @@ namespace PelvaRix
             try
             {
                 var test = PostExport(client, jsonsoc).GetAwaiter().GetResult();
-                if (test.ToString() != "" )
+                if (test != "" )
                 {
-                    string jsonabs = test.ToString();
-                    var root = JsonNode.Parse(jsonabs);
+                    string jsonabs = test;
                     var rootElement = JsonDocument.Parse(jsonabs).RootElement;
                     foreach (var element in rootElement.EnumerateObject())
                     {
-                        string key = element.Name.ToString();
+                        string key = element.Name;
                        
                         var value = element.Value;
                         var path = pathsend + "\\";
@@ -773,15 +771,14 @@ namespace PelvaRix
                         foreach (var elementeven in value.EnumerateObject())
                         {
                             var valueeven = elementeven.Value;
-                            string[] Temp = new string[] { valueeven.ToString().TrimStart('[').TrimEnd(']') };
-                            var arraysen = Temp[0].Split(',');
+                            var arraysen = valueeven.ToString().TrimStart('[').TrimEnd(']').Split(',');
                             var tempfinal="";
                             for (var i=0; i< arraysen.Count(); i++)
                             {
-                                string tempinc = arraysen[i].ToString();
+                                string tempinc = arraysen[i];
                                 tempinc = tempinc.Replace("\"", "");
                                 tempinc = tempinc.Replace("\\", "");
-                                tempfinal += ""+ tempinc;
+                                tempfinal += tempinc;
                                 if (i < arraysen.Count() - 1) tempfinal += ";";
                             }
                             sw3.WriteLine(tempfinal);
@@ -1016,7 +1013,7 @@ namespace PelvaRix
             }
             catch (IOException e)
             {
-                string[] linestoappend = new string[] { System.DateTime.Now.ToString() + " : Erreur GED "+ e.Message.ToString() };
+                string[] linestoappend = new string[] { System.DateTime.Now.ToString() + " : Erreur GED "+ e.Message };
 
             }
             if (isForm)
@@ -1056,7 +1053,6 @@ namespace PelvaRix
                     login = dataGed[1],
                     pass = dataGed[2],
                 };
-                var jsonA = JsonConvert.SerializeObject(dataA);
                 string resultgetokan = GetTokenEukles(client, dataA).GetAwaiter().GetResult();
                 if (resultgetokan != "")
                 {
@@ -1109,19 +1105,19 @@ namespace PelvaRix
             try
             {
                 var test = PostEukles(client).GetAwaiter().GetResult();
-                if (test.ToString() != "")
+                if (test != "")
                 {
-                    var jsonrootObject = JsonDocument.Parse(test.ToString(), default);
+                    var jsonrootObject = JsonDocument.Parse(test);
                     JsonElement root = jsonrootObject.RootElement;
                     foreach (JsonProperty itemGed in root.EnumerateObject())
                     {
-                        if (itemGed.Name.ToString() == "urleukles")
+                        if (itemGed.Name == "urleukles")
                             dataGed[0]= itemGed.Value.ToString();
-                        if (itemGed.Name.ToString() == "logineukles")
+                        if (itemGed.Name == "logineukles")
                             dataGed[1] = itemGed.Value.ToString();
-                        if (itemGed.Name.ToString() == "passwordeukles")
+                        if (itemGed.Name == "passwordeukles")
                             dataGed[2] = itemGed.Value.ToString();
-                        if (itemGed.Name.ToString() == "chemineukle")
+                        if (itemGed.Name == "chemineukle")
                             dataGed[3] = itemGed.Value.ToString();
                     }
                     if (string.IsNullOrEmpty(dataGed[0]) || string.IsNullOrEmpty(dataGed[1]) || string.IsNullOrEmpty(dataGed[2]))
