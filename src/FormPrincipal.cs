@@ -598,7 +598,7 @@ namespace PelvaRix
             WithoutFOrm envoyer = new WithoutFOrm();
             progressBarSynchro.Show();
             progressBarSynchro.Value = 0;
-            envoyer.SendEnkles(true);
+            envoyer.SendEukles(true);
         }
 
         private void test_ged_Click(object sender, EventArgs e)
@@ -606,7 +606,7 @@ namespace PelvaRix
             WithoutFOrm teste = new WithoutFOrm();
             progressBarSynchro.Show();
             progressBarSynchro.Value = 0;
-            teste.TestEnkles(true);
+            teste.TestEukles(true);
         }
 
         protected override void Dispose(bool disposing)

@@ -22,7 +22,7 @@ namespace PelvaRix
             {
                 case "synchro": withoutForm.synchroData(false).Wait(); break;
                 case "import": withoutForm.GenerateExport(false).Wait(); break;
-                case "ged": withoutForm.SendEnkles(false).Wait(); break;
+                case "ged": withoutForm.SendEukles(false).Wait(); break;
                 case "maj": withoutForm.AutoMAJ(false); break;
             }
         }

@@ -45,7 +45,7 @@ namespace PelvaRix
             var servernameSql = "";
             var loginSql = "";
             var pasworldSql = "";
-            var Pathsend = "";
+            var constsage = "";
             string pathxmldata = "data/databdd.xml";
             if (File.Exists(pathxmldata))
             {
@@ -418,7 +418,7 @@ namespace PelvaRix
                 //------------------     EVENNEMENT --------------------
                 code = "";
                 libelle = "";
-                Pathsend = "";
+                constsage = "";
                 var accord = "";
                 var raisondecision = "";
                 conn = connexionserversql(servernameSql, nomabase, loginSql, pasworldSql, isForm);
@@ -427,7 +427,7 @@ namespace PelvaRix
                 {
                     code = dr.GetString(1);
                     libelle = dr.GetString(2);
-                    Pathsend = dr.GetString(0);
+                    constsage = dr.GetString(0);
                     accord = dr.GetString(3);
                     raisondecision = dr.GetString(4);
                     if (code != "" && bdd != "")
@@ -438,7 +438,7 @@ namespace PelvaRix
                         ObjAbs.name = libelle;
                         ObjAbs.soustype = "";
                         ObjAbs.namecour = accord;
-                        ObjAbs.constsage = Pathsend;
+                        ObjAbs.constsage = constsage;
                         ObjAbs.motif = raisondecision;
                         Listevennoement.Add(ObjAbs);
                     }
@@ -796,7 +796,7 @@ namespace PelvaRix
             }
         }
         //---------------Fin Export data absence--------
-         public async Task TestEnkles(bool isForm)
+         public async Task TestEukles(bool isForm)
         {
             string path ="";
             string pathxmldata = "data/dataged.xml";
@@ -876,7 +876,7 @@ namespace PelvaRix
             }
             System.Windows.Forms.MessageBox.Show("Test fini");
         }
-        public async Task SendEnkles(bool isForm)
+        public async Task SendEukles(bool isForm)
         {
             var nomabase = "";
             var servernameSql = "";
@@ -1144,7 +1144,7 @@ namespace PelvaRix
             {
                 string currentVersion = "";
                 string uri = "";
-                string Version = "";
+                string elementName = "";
                 string actualVersion = System.Windows.Forms.Application.ProductVersion;
                 XmlTextReader reader = new XmlTextReader(System.Configuration.ConfigurationManager.AppSettings["UpdateUrl"]);
                 reader.DtdProcessing = DtdProcessing.Ignore;
@@ -1153,12 +1153,12 @@ namespace PelvaRix
                     switch (reader.NodeType)
                     {
                         case XmlNodeType.Element:
-                            Version = reader.Name;
+                            elementName = reader.Name;
                             break;
                         case XmlNodeType.Text:
-                            if (Version == "Version")
+                            if (elementName == "Version")
                                 currentVersion = reader.Value;
-                            if (Version == "BaseUri")
+                            if (elementName == "BaseUri")
                                 uri = reader.Value;
                             break;
                     }
