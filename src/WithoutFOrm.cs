@@ -755,8 +755,7 @@ namespace PelvaRix
                 var test = PostExport(client, jsonsoc).GetAwaiter().GetResult();
                 if (test != "" )
                 {
-                    string jsonabs = test;
-                    var rootElement = JsonDocument.Parse(jsonabs).RootElement;
+                    var rootElement = JsonDocument.Parse(test).RootElement;
                     foreach (var element in rootElement.EnumerateObject())
                     {
                         string key = element.Name;
